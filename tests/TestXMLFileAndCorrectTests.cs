@@ -29,6 +29,7 @@ namespace XML_Converter.Tests
 
         [Theory]
         [InlineData("ISO-8859-1", "")]
+        [InlineData("UTF-8", " standalone=\"yes\"")]
         public void TestXMLFile_ReadsTheDeclaredEncoding(string strEncoding, string strStandalone)
         {
             AppSetting.boolBatchRunning = false;
@@ -63,6 +64,7 @@ namespace XML_Converter.Tests
 
         [Theory]
         [InlineData("<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>", true, "ISO-8859-1")]
+        [InlineData("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>", true, "UTF-8")]
         [InlineData("<?xml version=\"1.0\"?>", false, "UTF-8")]
         public void XMLFileContainEncoding_RecordsTheEncoding(string strDeclaration, bool boolExpected, string strExpectedEncoding)
         {

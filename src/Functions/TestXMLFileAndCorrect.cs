@@ -37,9 +37,8 @@ namespace XML_Converter.Functions
                         char[] firstCharactersToRead = reader.ReadChars(5000);
                         string input = new string(firstCharactersToRead);
                         // '.' does not match a newline, so the declaration must sit on one line.
-                        // The greedy '.*' in the group can run past the closing quote of the
-                        // encoding up to a later quote before '?>'.
-                        strEncoding = FindString(input, @"[<][?].* encoding=""(?<encoding>.*)"".*[?][>]");
+                        // The lazy '.*?' in the group ends at the closing quote of the encoding.
+                        strEncoding = FindString(input, @"[<][?].* encoding=""(?<encoding>.*?)"".*[?][>]");
 
                         if (strEncoding != "")
                         {
@@ -85,7 +84,7 @@ namespace XML_Converter.Functions
                         reader.ReadChars(0);
                         char[] firstCharactersToRead = reader.ReadChars(5000);
                         string input = new string(firstCharactersToRead);
-                        strEncoding2 = FindString(input, @"[<][?].* encoding=""(?<encoding>.*)"".*[?][>]");
+                        strEncoding2 = FindString(input, @"[<][?].* encoding=""(?<encoding>.*?)"".*[?][>]");
 
                         if (strEncoding2 != "")
                         {
