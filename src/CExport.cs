@@ -83,11 +83,13 @@ namespace XML_Converter
                     // this loop is going.
                     Application.DoEvents();
                 }
-                // File.Create overwrites an existing file; the stream is not closed if Write
-                // throws.
-                FileStream xlsx = File.Create(strFilePath);  
-                w.Write(xlsx);
-                xlsx.Close();
+                // File.Create overwrites an existing file; the using block closes the stream also
+                // when Write throws.
+                using (FileStream xlsx = File.Create(strFilePath))
+                {
+                    w.Write(xlsx);
+                    xlsx.Close();
+                }
             }
             else if (strExcelVersion == "xlsx")
             {
@@ -143,9 +145,11 @@ namespace XML_Converter
                     }
                     Application.DoEvents();
                 }
-                FileStream xlsx = File.Create(strFilePath);
-                w.Write(xlsx);
-                xlsx.Close();
+                using (FileStream xlsx = File.Create(strFilePath))
+                {
+                    w.Write(xlsx);
+                    xlsx.Close();
+                }
             }
         }
     }

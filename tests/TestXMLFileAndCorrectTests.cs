@@ -58,7 +58,7 @@ namespace XML_Converter.Tests
             RowEncoding = "ISO-8859-1";
             AppSetting.strInputFilePath = WriteInput("<?xml version=\"1.0\"?><a>Müller</a>", "ISO-8859-1");
 
-            Assert.Equal("<?xml version=\"1.0\"?><a>Müller</a>", new TestXMLFileAndCorrect().TestXMLFile());
+            Assert.Equal("<?xml version=\"1.0\" encoding=\"UTF-8\" ?><a>Müller</a>", new TestXMLFileAndCorrect().TestXMLFile());
             Assert.True(ConversionSetting.boolXMLEncodingMissing);
         }
 
@@ -79,6 +79,7 @@ namespace XML_Converter.Tests
         [Theory]
         [InlineData("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone='yes'?>", "1.0", "UTF-8", "yes")]
         [InlineData("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", "1.0", "UTF-8", "")]
+        [InlineData("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>", "1.0", "UTF-8", "")]
         [InlineData("<?xml version=\"1.1\"?>", "1.1", "", "")]
         public void CheckXMLEncoding_ReadsTheDeclaration(string strFile, string strExpectedVersion, string strExpectedEncoding, string strExpectedStandalone)
         {

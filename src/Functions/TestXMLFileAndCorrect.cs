@@ -103,17 +103,22 @@ namespace XML_Converter.Functions
                         reader.Close();
                         // The StreamReader opens its own stream, so it reads the whole file from
                         // the start regardless of the BinaryReader.
-                        strNewFileContents = sr.ReadToEnd();
-                        sr.Close();
+                        using (sr)
+                        {
+                            strNewFileContents = sr.ReadToEnd();
+                            sr.Close();
+                        }
                     }
                 }
                 else
                 {
                     // Batch mode relies on the encoding stored by an earlier interactive run.
                     System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(ConversionSetting.dsC.Tables["DataTableSetting"].Rows[0]["Encoding"].ToString());
-                    sr = new StreamReader(AppSetting.strInputFilePath, encoding);
-                    strNewFileContents = sr.ReadToEnd();
-                    sr.Close();
+                    using (sr = new StreamReader(AppSetting.strInputFilePath, encoding))
+                    {
+                        strNewFileContents = sr.ReadToEnd();
+                        sr.Close();
+                    }
                 }
 
             }
@@ -166,7 +171,7 @@ namespace XML_Converter.Functions
             // Patterns go from most to least specific. Here standalone is matched only in single
             // quotes. If several matches occur, the last one's values remain.
             string strPattern = @"[<][?].*xml version=""(?<version>.*)"" encoding=""(?<encoding>.*)"".{0,3} standalone='(?<standalone>.{2,3})'.*[?][>]";
-            string strPattern1 = @"[<][?].*xml version=""(?<version>.*)"" encoding=""(?<encoding>.*)"".*[?][>]";
+            string strPattern1 = @"[<][?].*xml version=""(?<version>.*)"" encoding=""(?<encoding>.*?)"".*[?][>]";
             string strPattern2 = @"[<][?].*xml version=""(?<version>.*)"".*[?][>]";
 
             strVersion = "";
@@ -227,9 +232,9 @@ namespace XML_Converter.Functions
             }
             if (!boolVersionMissing)
             {
-                // Only a declaration whose double-quoted standalone directly follows the version
-                // is rewritten. Other text is returned unchanged.
-                string strPattern = @"([<][?]xml version=[""].+?[""] )(standalone=[""].+?[""][?][>])";
+                // The encoding goes after the version, before a double-quoted standalone if there
+                // is one. Other text is returned unchanged.
+                string strPattern = @"([<][?]xml version=[""].+?[""] ?)((?:standalone=[""].+?[""])?[?][>])";
                 strFile = Regex.Replace(strFile, strPattern,
                     m => string.Format(@"{0} encoding=""{1}"" {2}", m.Groups[1], strEncoding, m.Groups[2]));
             }
