@@ -85,10 +85,10 @@ namespace XML_Converter
                 }
                 // File.Create overwrites an existing file; the using block closes the stream also
                 // when Write throws.
-                using (FileStream xlsx = File.Create(strFilePath))
+                using (FileStream xls = File.Create(strFilePath))
                 {
-                    w.Write(xlsx);
-                    xlsx.Close();
+                    w.Write(xls);
+                    xls.Close();
                 }
             }
             else if (strExcelVersion == "xlsx")

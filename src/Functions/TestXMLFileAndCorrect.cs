@@ -20,7 +20,7 @@ namespace XML_Converter.Functions
         /// </summary>
         public bool XMLFileContainEncoding()
         {
-            bool boolXMLDeclarationMissing = false;
+            bool boolEncodingFound = false;
             try
             {
                 // In batch mode nothing is read and the method returns false.
@@ -45,12 +45,12 @@ namespace XML_Converter.Functions
                             // Writes to row 0, so the settings table must already hold a row. The
                             // method returns true only when an encoding was found.
                             ConversionSetting.dsC.Tables["DataTableSetting"].Rows[0]["Encoding"] = strEncoding;
-                            boolXMLDeclarationMissing = true;
+                            boolEncodingFound = true;
                         }
                         else
                         {
                             ConversionSetting.dsC.Tables["DataTableSetting"].Rows[0]["Encoding"] = Settings.Default.StandardEncoding;
-                            boolXMLDeclarationMissing = false;
+                            boolEncodingFound = false;
                         }
                         reader.Close();
                     }
@@ -60,7 +60,7 @@ namespace XML_Converter.Functions
             {
                 MessageBox.Show(ex.Message);
             }
-            return boolXMLDeclarationMissing;
+            return boolEncodingFound;
         }
 
 
@@ -129,7 +129,7 @@ namespace XML_Converter.Functions
 
             // DOCTYPE is removed before the declaration checks, so only the declaration is
             // inspected afterwards.
-            strNewFileContents = stripDocumentNamespace(strNewFileContents);
+            strNewFileContents = stripDocumentType(strNewFileContents);
             CheckXMLEncoding(strNewFileContents, out strVersion, out strEncoding, out strStandalone);
 
             // When no version is found, a version 1.0 declaration with the standard encoding is
@@ -163,7 +163,7 @@ namespace XML_Converter.Functions
         }
 
         /// <summary>
-        /// Searches for the Version and Encodung Number in the head of the xml file
+        /// Searches for the Version and Encoding Number in the head of the xml file
         /// </summary>
         public void CheckXMLEncoding(string strFile, out string strVersion, out string strEncoding, out string strStandalone)
         {
@@ -242,7 +242,7 @@ namespace XML_Converter.Functions
             return strFile;
         }
 
-        public string stripDocumentNamespace(string strFile)
+        public string stripDocumentType(string strFile)
         {
             // The lazy match ends at the first '>' after the DOCTYPE keyword and its following
             // whitespace.
