@@ -19,14 +19,11 @@ namespace XML_Converter
         {
             if (strExcelVersion == "xls")
             {
-                Color ctrlColor = Color.FromArgb(38, 177, 154);
-
                 HSSFWorkbook w = new HSSFWorkbook();
                 HSSFSheet sheet1 = (HSSFSheet)w.CreateSheet(strSheetName);
                 int int_ColumnIndex = 0;
                 foreach (DataColumn DC in dt.Columns)
                 {
-                    String strColumnName = DC.ColumnName;
                     // Column width is in units of 1/256 of a character, so 17 * 256 gives about 17
                     // characters per column.
                     sheet1.SetColumnWidth(int_ColumnIndex, 17 * 256);
@@ -100,7 +97,6 @@ namespace XML_Converter
                 int int_ColumnIndex = 0;
                 foreach (DataColumn DC in dt.Columns)
                 {
-                    String strColumnName = DC.ColumnName;
                     sheet1.SetColumnWidth(int_ColumnIndex, 17 * 256);
                     int_ColumnIndex = int_ColumnIndex + 1;
                 }

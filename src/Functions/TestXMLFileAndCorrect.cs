@@ -30,7 +30,6 @@ namespace XML_Converter.Functions
 
                     using (BinaryReader reader = new BinaryReader(File.OpenRead(AppSetting.strInputFilePath)))
                     {
-                        reader.ReadChars(0);
                         // BinaryReader decodes as UTF-8 by default and reads at most 5000
                         // characters, fewer for a short file. A declaration beyond that range is
                         // not found.
@@ -81,7 +80,6 @@ namespace XML_Converter.Functions
 
                     using (BinaryReader reader = new BinaryReader(File.OpenRead(AppSetting.strInputFilePath)))
                     {
-                        reader.ReadChars(0);
                         char[] firstCharactersToRead = reader.ReadChars(5000);
                         string input = new string(firstCharactersToRead);
                         strEncoding2 = FindString(input, @"[<][?].* encoding=""(?<encoding>.*?)"".*[?][>]");
