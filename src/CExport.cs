@@ -42,8 +42,7 @@ namespace XML_Converter
                 HSSFFont headerFont = (HSSFFont)w.CreateFont();
                 // Palette index 1 is white in the default palette.
                 headerFont.Color = 1;
-                // 700 is the bold weight; 400 would be normal.
-                headerFont.Boldweight = 700;
+                headerFont.Boldweight = (short)FontBoldWeight.Bold;
                 headerStyle.SetFont(headerFont);
 
                 int_ColumnIndex = 0;
